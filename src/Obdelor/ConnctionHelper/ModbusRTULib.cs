@@ -64,7 +64,7 @@ namespace Obdelor.ConnctionHelper
         /// <summary>
         /// 发送数据，返回发送命令后的串口响应
         /// </summary>
-        private bool SendAndRecive(byte[] sendByte, ref byte[] response)
+        public bool SendAndRecive(byte[] sendByte, ref byte[] response)
         {
             // The lock keeps a second caller from writing while a response is being collected.
             InteractiveLock.Enter();
@@ -87,11 +87,25 @@ namespace Obdelor.ConnctionHelper
                         int bufferSize = ObdeLor.Read(revc, 0, revc.Length);
                         ms.Write(revc, 0, bufferSize);
                     }
+                    else if (ms.Length > 0)
+                    {
+                        // Bytes have arrived and no more are waiting: the response is complete.
+                        response = ms.ToArray();
+                        return true;
+                    }
+                    else if ((DateTime.Now - timeout).TotalMilliseconds > ReceiveTimeOut)
+                    {
+                        return false;
+                    }
                 } while (true);
             }
             catch (Exception e)
             {
                 throw;
+            }
+            finally
+            {
+                InteractiveLock.Leave();
             }
         }
 
