@@ -53,7 +53,7 @@ namespace HslCommunication.Profinet.Omron
 
         public byte DA1 { get; set; }
         public byte SA1 { get; set; }
-        public int ReceiveTimeout { get; set; } = 5000;
+        public int ReceiveTimeout { get; set; }
 
         public OmronFinsUdp(string ip, int port)
         {
