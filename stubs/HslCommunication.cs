@@ -63,11 +63,7 @@ namespace HslCommunication.Profinet.Omron
 
         public OperateResult<bool> ReadBool(string address) => First(ReadBool(address, 1));
 
-        public OperateResult<bool[]> ReadBool(string address, ushort length)
-        {
-            var res = Exchange(address, true, length, null);
-            return new OperateResult<bool[]> { IsSuccess = res.IsSuccess, Content = res.IsSuccess ? Array.ConvertAll(res.Content, b => b != 0) : null };
-        }
+        public OperateResult<bool[]> ReadBool(string address, ushort length) => Map(Exchange(address, true, length, null), data => Array.ConvertAll(data, b => b != 0));
 
         public OperateResult<ushort> ReadUInt16(string address) => First(ReadUInt16(address, 1));
         public OperateResult<ushort[]> ReadUInt16(string address, ushort length) => ReadWords<ushort>(address, length);
@@ -88,11 +84,7 @@ namespace HslCommunication.Profinet.Omron
         /// <summary>
         /// Reads length words as ASCII text, padding included.
         /// </summary>
-        public OperateResult<string> ReadString(string address, ushort length)
-        {
-            var res = Exchange(address, false, length, null);
-            return new OperateResult<string> { IsSuccess = res.IsSuccess, Content = res.IsSuccess ? Encoding.ASCII.GetString(res.Content) : null };
-        }
+        public OperateResult<string> ReadString(string address, ushort length) => Map(Exchange(address, false, length, null), Encoding.ASCII.GetString);
 
         public OperateResult Write(string address, bool value) => Exchange(address, true, 1, new[] { (byte)(value ? 1 : 0) });
 
@@ -114,18 +106,19 @@ namespace HslCommunication.Profinet.Omron
 
         private OperateResult<T[]> ReadWords<T>(string address, ushort length) where T : unmanaged
         {
-            var res = Exchange(address, false, (ushort)(length * Unsafe.SizeOf<T>() / 2), null);
-            if (!res.IsSuccess)
+            return Map(Exchange(address, false, (ushort)(length * Unsafe.SizeOf<T>() / 2), null), data =>
             {
-                return new OperateResult<T[]>();
-            }
-            SwapPairs(res.Content);
-            return new OperateResult<T[]> { IsSuccess = true, Content = MemoryMarshal.Cast<byte, T>(res.Content).ToArray() };
+                SwapPairs(data);
+                return MemoryMarshal.Cast<byte, T>(data).ToArray();
+            });
         }
 
-        private static OperateResult<T> First<T>(OperateResult<T[]> res)
+        private static OperateResult<T> First<T>(OperateResult<T[]> res) => Map(res, values => values[0]);
+
+        // A failed result stays failed with a default Content; a successful one carries the converted Content.
+        private static OperateResult<TOut> Map<TIn, TOut>(OperateResult<TIn> res, Func<TIn, TOut> convert)
         {
-            return new OperateResult<T> { IsSuccess = res.IsSuccess, Content = res.IsSuccess ? res.Content[0] : default };
+            return res.IsSuccess ? new OperateResult<TOut> { IsSuccess = true, Content = convert(res.Content) } : new OperateResult<TOut>();
         }
 
         // Turns little-endian words into big-endian ones and back.
