@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
@@ -39,8 +40,14 @@ public class ModbusRTULibTests
             Assert.Equal(request, await deviceAnswers);
             Assert.Equal(answer, response);
 
+            // A write that throws on the closed port must leave the lock, or the next exchange waits forever.
+            modbus.DisConnect();
+            Assert.Throws<InvalidOperationException>(() => modbus.SendAndRecive(request, ref response));
+            modbus.Connect(9600, $"{dir}/a", 8, Parity.None, StopBits.One);
             var watch = Stopwatch.StartNew();
-            Assert.False(modbus.SendAndRecive(request, ref response));
+            var silent = Task.Run(() => modbus.SendAndRecive(request, ref response));
+            Assert.True(silent.Wait(modbus.ReceiveTimeOut + 2000));
+            Assert.False(silent.Result);
             Assert.InRange(watch.ElapsedMilliseconds, modbus.ReceiveTimeOut, modbus.ReceiveTimeOut + 2000);
             modbus.DisConnect();
         }
