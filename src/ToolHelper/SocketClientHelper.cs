@@ -43,9 +43,9 @@ namespace ToolHelper
             catch (Exception ex)
             {
                 Resultfunc(false);
-                // A socket whose Connect failed is not reused; a new one is created so the next
-                // ConnectClient call can try again.
-                DisConnectClient();
+                // A socket whose Connect failed is closed and not reused; a new one is created so the
+                // next ConnectClient call can try again.
+                socketClient.Close();
                 socketClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             }
         }
