@@ -46,8 +46,8 @@ public class ModbusRTULibTests
             modbus.Connect(9600, $"{dir}/a", 8, Parity.None, StopBits.One);
             var watch = Stopwatch.StartNew();
             var silent = Task.Run(() => modbus.SendAndRecive(request, ref response));
-            Assert.True(silent.Wait(modbus.ReceiveTimeOut + 2000));
-            Assert.False(silent.Result);
+            Assert.Same(silent, await Task.WhenAny(silent, Task.Delay(modbus.ReceiveTimeOut + 2000)));
+            Assert.False(await silent);
             Assert.InRange(watch.ElapsedMilliseconds, modbus.ReceiveTimeOut, modbus.ReceiveTimeOut + 2000);
             modbus.DisConnect();
         }
