@@ -72,9 +72,9 @@ namespace Obdelor.ConnctionHelper
             {
                 //发送字节
                 ObdeLor.Write(sendByte, 0, sendByte.Length);
-                byte[] revc = new byte[1024];
+                byte[] buffer = new byte[1024];
                 MemoryStream ms = new MemoryStream();
-                DateTime timeout = DateTime.Now;
+                DateTime startTime = DateTime.Now;
                 do
                 {
                     // SleepTime is the pause in milliseconds before each poll; at 0 the loop polls
@@ -84,8 +84,8 @@ namespace Obdelor.ConnctionHelper
                     {
                         // Reads at most 1024 bytes per pass; longer responses are collected over
                         // several passes in the memory stream.
-                        int bufferSize = ObdeLor.Read(revc, 0, revc.Length);
-                        ms.Write(revc, 0, bufferSize);
+                        int count = ObdeLor.Read(buffer, 0, buffer.Length);
+                        ms.Write(buffer, 0, count);
                     }
                     else if (ms.Length > 0)
                     {
@@ -93,7 +93,7 @@ namespace Obdelor.ConnctionHelper
                         response = ms.ToArray();
                         return true;
                     }
-                    else if ((DateTime.Now - timeout).TotalMilliseconds > ReceiveTimeOut)
+                    else if ((DateTime.Now - startTime).TotalMilliseconds > ReceiveTimeOut)
                     {
                         return false;
                     }
