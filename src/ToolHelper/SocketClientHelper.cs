@@ -111,8 +111,7 @@ namespace ToolHelper
             // an empty result.
             if (count > 0)
             {
-                string strResult = Encoding.ASCII.GetString(buffer, 0, count);
-                res = strResult;
+                res = Encoding.ASCII.GetString(buffer, 0, count);
                 return true;
             }
             else

@@ -172,8 +172,7 @@ namespace Obdelor.ConnctionHelper
         {
             // length is passed to ReadString as given, and the raw text is then passed through
             // Strxfrm.Strx before being returned.
-            var res = objOmronFins.ReadString(adress, length).Content; 
-            return Strxfrm.Strx(res);
+            return Strxfrm.Strx(objOmronFins.ReadString(adress, length).Content);
         }
 
         /// <summary>
